@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class DestroyAfterTime : MonoBehaviour {
+	public float time;
+	// Use this for initialization
+	void Start () {	
+		Destroy (gameObject, time);
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface IBackgroundSlate
+{
+	void SetUp();
+	void CleanUp();
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class IntroCameraController : MonoBehaviour {
+	public AnimationCurve shake;
+	private Vector3 pos;
+	private float time;
+	public float endTime;
+	// Use this for initialization
+	void Start () {
+		pos = transform.position;
+		time = Time.unscaledTime;
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		float s = shake.Evaluate (Time.unscaledTime-time);
+
+		transform.position = pos + new Vector3(Random.Range(-s,s),Random.Range(-s,s),Random.Range(-s,s));
+		if (endTime + time < Time.unscaledTime || Input.touchCount > 0)
+						Application.LoadLevel ("Game");
+	}
+}
