@@ -48,9 +48,8 @@ public class Anvil : MonoBehaviour {
 			}
 		}
 		if(!collided){
-			StartCoroutine(LegalDestroy());
-		}else{
 			collided = true;
+			StartCoroutine(LegalDestroy());
 		}
 	}
 

@@ -25,6 +25,7 @@ public class BoxingGloveComponent : MonoBehaviour
         var body = gameObject.transform.parent.gameObject.GetComponent<Rigidbody2D>();
         oldAngularDrag = body.angularDrag;
         body.angularDrag = 0;
+        StartCoroutine(LegalDestroy());
     }
 
     IEnumerator LegalDestroy()

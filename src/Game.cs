@@ -191,6 +191,9 @@ public class Game : MonoBehaviour {
 			body.Unbot();
 		}
 		state = GameState.menu;
+
+		if (MatchEndedEvent!=null)
+			MatchEndedEvent();
 	}
 
 	private void OptionsButtonUp() {
