@@ -328,7 +328,7 @@ public class Game : MonoBehaviour {
 		itself = this;
 
 		if (!PlayerPrefs.HasKey("Gore")) {
-			PlayerPrefs.SetInt("Gore", 0);
+			PlayerPrefs.SetInt("Gore", Application.platform==RuntimePlatform.IPhonePlayer?0:1);
 			options.gore = Application.platform==RuntimePlatform.IPhonePlayer?false:true;
 		} else {
 			options.gore = PlayerPrefs.GetInt("Gore")==1;

@@ -49,7 +49,7 @@ public class MusicSwapper : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		itself = this;
-		GetComponent<AudioSource>().clip = music[Random.Range(0, music.Length)];
+		GetComponent<AudioSource>().clip = music[playin = Random.Range(0, music.Length)];
 		GetComponent<AudioSource>().Play();
 	}
 	

@@ -150,11 +150,11 @@ namespace UnityEngine {
 		internal GameObject Copy(Vector3 position, Quaternion rotation) {
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
 			GameObject copy = CopyTree(null, map);
+			foreach (KeyValuePair<Object, Object> pair in map)
+				if (pair.Key is Component) ((Component)pair.Value).CopyFrom((Component)pair.Key, map);
 			copy.name = name + "(Clone)";
 			copy.transform.position = position;
 			copy.transform.rotation = rotation;
-			foreach (KeyValuePair<Object, Object> pair in map)
-				if (pair.Key is Component) ((Component)pair.Value).CopyFrom((Component)pair.Key, map);
 			copy.Awaken();
 			return copy;
 		}

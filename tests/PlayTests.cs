@@ -1,0 +1,147 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class PlayTests : Play {
+	static float FrontLeg(int player) { return Game.bodies[player].legFront.GetComponent<HingeJoint2D>().motor.motorSpeed; }
+
+	[Fact]
+	public void J6_KeySwingsTheLegsJumpsAndTheBodyRightsItself() {
+		Do("click ButtonPlay");
+		Player.Press(KeyCode.Z);
+		Do("wait 0.5");
+		Assert.Equal(-270, FrontLeg(0));
+		Assert.True(Body(0).velocity.y > 10);
+		Player.Release(KeyCode.Z);
+		Do("wait 0.1");
+		Assert.Equal(270, FrontLeg(0));
+		Body(0).velocity = Vector2.zero;
+		Do("key Z");
+		Assert.Equal(0, Body(0).velocity.y);
+		Do("contact 0 Floor 1", "click Button0");
+		Assert.True(Body(0).velocity.y > 10);
+		Game.bodies[0].transform.rotation = Quaternion.Euler(0, 0, 30);
+		Body(0).angularVelocity = 0;
+		Do("contact 0 Floor 1", "wait 0.1");
+		Assert.True(Body(0).angularVelocity < 0);
+	}
+
+	[Fact]
+	public void J7_BotFollowsTheBallAndKicksIt() {
+		StartMatch();
+		Do("move Ball(Clone) -8 1", "velocity 5 0 0", "contact 5 Floor 2", "wait 1.5");
+		Assert.True(Body(5).velocity.x < 0);
+		Vector3 leg = Game.bodies[5].transform.TransformPoint(new Vector3(-1.34f, -1.05f, 0));
+		Do("move Ball(Clone) " + leg.x + " " + leg.y, "wait 0.1");
+		Assert.Equal(270, FrontLeg(5));
+	}
+
+	[Fact]
+	public void OnlyAnImpatientBotKicksWithSomeoneInFront() {
+		foreach (bool impatient in new[] { false, true }) {
+			Game.options.impBots = impatient;
+			StartMatch();
+			Do("move 0 1 3");
+			Vector3 leg = Game.bodies[5].transform.TransformPoint(new Vector3(-1.34f, -1.05f, 0));
+			Do("move Ball(Clone) " + leg.x + " " + leg.y, "wait 0.5");
+			bool kicked = false;
+			for (int i = 0; i < 50; i++) {
+				Player.Frame();
+				kicked |= FrontLeg(5) > 0;
+			}
+			Assert.Equal(impatient, kicked);
+			Do("key Escape");
+		}
+	}
+
+	[Fact]
+	public void J8_GoalScoresShowsFadesAndRestarts() {
+		StartMatch();
+		Do("move Ball(Clone) 19 3", "contact Ball(Clone) GoalR", "wait 1");
+		Assert.Equal("1-0", Find("Score").GetComponent<TextMesh>().text);
+		Assert.Equal("GOAL!", Text("GoalRight"));
+		Assert.Null(Find("GoalLeft"));
+		Assert.NotNull(Find("Goalplosion(Clone)"));
+		Assert.True(Find("Camera").GetComponent<GUITexture>().color.a > 0.5f);
+		Do("wait 1.6");
+		Assert.Null(Find("GoalRight"));
+		Assert.Equal(new Vector3(0, 15, 0), Find("Ball(Clone)").transform.position);
+		Assert.Equal(1, game.scoreRight);
+	}
+
+	[Fact]
+	public void AnAdIsAskedForAfterNinetySecondsOrTenGoals() {
+		StringWriter output = new StringWriter();
+		TextWriter console = Console.Out;
+		Console.SetOut(output);
+		try {
+			StartMatch();
+			Func<int> ads = () => output.ToString().Split('\n').Count(l => l.Trim() == "onAdNotFound");
+			Do("move Ball(Clone) 19 3", "contact Ball(Clone) GoalR", "wait 3");
+			Assert.Equal(0, ads());
+			game.adGoalCounter = 9;
+			Do("contact Ball(Clone) GoalR", "wait 3");
+			Assert.Equal(1, ads());
+			Do("contact Ball(Clone) GoalR", "wait 3");
+			Assert.Equal(1, ads());
+			game.adLastSeen -= 90;
+			Do("contact Ball(Clone) GoalR", "wait 3");
+			Assert.Equal(2, ads());
+		} finally {
+			Console.SetOut(console);
+		}
+	}
+
+	[Fact]
+	public void J9_BallPastTheEndRestartsTheRound() {
+		StartMatch();
+		Do("move Ball(Clone) 26 1", "wait 2.7");
+		Assert.Equal(new Vector3(0, 15, 0), Find("Ball(Clone)").transform.position);
+		Assert.Equal("0-0", Find("Score").GetComponent<TextMesh>().text);
+	}
+
+	[Fact]
+	public void J10_EscapeReturnsToTheMenu() {
+		StartMatch();
+		Do("key Escape", "wait 0.1");
+		Assert.Equal(Game.GameState.menu, Game.state);
+		Assert.Null(Find("Ball(Clone)"));
+		Assert.Equal("PlayUp", Texture("ButtonPlay"));
+		Assert.True(Game.bodies[3].gameObject.activeSelf);
+		Do("click ButtonPlay", "wait 1", "key Escape");
+		Assert.Equal(Game.GameState.menu, Game.state);
+		Assert.Equal("0-0", Find("Score").GetComponent<TextMesh>().text);
+	}
+
+	[Fact]
+	public void J11_KilledPlayerFallsApartAndComesBack() {
+		StartMatch();
+		BodyScript body = Game.bodies[0];
+		GameObject leg = body.legFront;
+		Do("key V");
+		Assert.True(body.dead && Game.bodies[5].dead);
+		Assert.Null(leg.GetComponent<HingeJoint2D>());
+		Assert.True(leg.GetComponentInChildren<ParticleSystem>().isPlaying);
+		Do("wait 5");
+		Assert.False(body.dead);
+		Assert.NotNull(body.legFront.GetComponent<HingeJoint2D>());
+		Do("move 5#1 31 3", "wait 0.1");
+		Assert.True(Game.bodies[5].dead);
+	}
+
+	[Fact]
+	public void KillZoneCountsUnbrokenFramesOnly() {
+		StartMatch();
+		GameObject zone = Find("KillZoneL");
+		Player.Contact(Game.bodies[0].gameObject, zone, 0.08f);
+		Do("wait 0.2");
+		Player.Contact(Game.bodies[0].gameObject, zone, 0.08f);
+		Do("wait 0.2");
+		Assert.False(Game.bodies[0].dead);
+		Player.Contact(Game.bodies[0].gameObject, zone, 0.1f);
+		Do("wait 0.2");
+		Assert.True(Game.bodies[0].dead);
+	}
+}
