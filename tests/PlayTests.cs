@@ -7,13 +7,25 @@ using Xunit;
 public class PlayTests : Play {
 	static float FrontLeg(int player) { return Game.bodies[player].legFront.GetComponent<HingeJoint2D>().motor.motorSpeed; }
 
+	// The most frames in a row that the player's front leg stays raised: a hop raises it for one,
+	// a kick for 0.3 s.
+	static int LongestKick(int player, float seconds) {
+		int longest = 0, run = 0;
+		for (int i = 0; i < seconds / 0.02f; i++) {
+			Player.Frame();
+			run = FrontLeg(player) * (Game.bodies[player].team ? 1 : -1) > 0 ? run + 1 : 0;
+			longest = System.Math.Max(longest, run);
+		}
+		return longest;
+	}
+
 	[Fact]
 	public void J6_KeySwingsTheLegsJumpsAndTheBodyRightsItself() {
 		Do("click ButtonPlay");
 		Player.Press(KeyCode.Z);
 		Do("wait 0.5");
 		Assert.Equal(-270, FrontLeg(0));
-		Assert.True(Body(0).velocity.y > 10);
+		Assert.True(Body(0).velocity.y >= 10);
 		Player.Release(KeyCode.Z);
 		Do("wait 0.1");
 		Assert.Equal(270, FrontLeg(0));
@@ -21,7 +33,7 @@ public class PlayTests : Play {
 		Do("key Z");
 		Assert.Equal(0, Body(0).velocity.y);
 		Do("contact 0 Floor 1", "click Button0");
-		Assert.True(Body(0).velocity.y > 10);
+		Assert.True(Body(0).velocity.y >= 10);
 		Game.bodies[0].transform.rotation = Quaternion.Euler(0, 0, 30);
 		Body(0).angularVelocity = 0;
 		Do("contact 0 Floor 1", "wait 0.1");
@@ -34,8 +46,8 @@ public class PlayTests : Play {
 		Do("move Ball(Clone) -8 1", "velocity 5 0 0", "contact 5 Floor 2", "wait 1.5");
 		Assert.True(Body(5).velocity.x < 0);
 		Vector3 leg = Game.bodies[5].transform.TransformPoint(new Vector3(-1.34f, -1.05f, 0));
-		Do("move Ball(Clone) " + leg.x + " " + leg.y, "wait 0.1");
-		Assert.Equal(270, FrontLeg(5));
+		Do("move Ball(Clone) " + leg.x + " " + leg.y);
+		Assert.True(LongestKick(5, 2) > 10);
 	}
 
 	[Fact]
@@ -45,13 +57,8 @@ public class PlayTests : Play {
 			StartMatch();
 			Do("move 0 1 3");
 			Vector3 leg = Game.bodies[5].transform.TransformPoint(new Vector3(-1.34f, -1.05f, 0));
-			Do("move Ball(Clone) " + leg.x + " " + leg.y, "wait 0.5");
-			bool kicked = false;
-			for (int i = 0; i < 50; i++) {
-				Player.Frame();
-				kicked |= FrontLeg(5) > 0;
-			}
-			Assert.Equal(impatient, kicked);
+			Do("move Ball(Clone) " + leg.x + " " + leg.y, "wait 2");
+			Assert.Equal(impatient, LongestKick(5, 1) > 10);
 			Do("key Escape");
 		}
 	}

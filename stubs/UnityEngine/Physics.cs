@@ -90,17 +90,18 @@ namespace UnityEngine {
 			List<RaycastHit2D> hits = new List<RaycastHit2D>();
 			foreach (Collider2D c in Colliders()) {
 				float lo = 0, hi = distance;
-				for (int i = 0; i < 40; i++) {
+				for (int i = 0; i < 30; i++) {
 					float a = lo + (hi - lo) / 3, b = hi - (hi - lo) / 3;
 					if (c.Distance(origin + d * a) <= c.Distance(origin + d * b)) hi = b; else lo = a;
 				}
-				if (c.Distance(origin + d * lo) > radius) continue;
+				float reach = radius + 1e-4f;
+				if (c.Distance(origin + d * lo) > reach) continue;
 				float near = 0, far = lo;
-				for (int i = 0; i < 40 && c.Distance(origin) > radius; i++) {
+				for (int i = 0; i < 20 && c.Distance(origin) > reach; i++) {
 					float m = (near + far) / 2;
-					if (c.Distance(origin + d * m) <= radius) far = m; else near = m;
+					if (c.Distance(origin + d * m) <= reach) far = m; else near = m;
 				}
-				hits.Add(new RaycastHit2D { collider = c, distance = c.Distance(origin) > radius ? far : 0 });
+				hits.Add(new RaycastHit2D { collider = c, distance = c.Distance(origin) > reach ? far : 0 });
 			}
 			return hits.OrderBy(h => h.distance).ToArray();
 		}
