@@ -8,10 +8,11 @@ using UnityEngine;
 public static class Program {
 	static readonly Vector3 offScreen = new Vector3(-100, -100, 0);
 
-	// NAME is every live object of that name; NAME#N only the Nth of them, in the order show lists.
-	static GameObject[] Named(string name) {
-		string[] parts = name.Split('#');
-		GameObject[] named = UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(go => go.name == parts[0]).ToArray();
+	// NAME is every live object of that name (no name, every one); NAME#N only the Nth of them, in
+	// the order show lists.
+	public static GameObject[] Named(string name) {
+		string[] parts = (name ?? "").Split('#');
+		GameObject[] named = UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(go => name == null || go.name == parts[0]).ToArray();
 		return parts.Length > 1 ? new[] { named[int.Parse(parts[1]) - 1] } : named;
 	}
 
@@ -72,8 +73,8 @@ public static class Program {
 					Player.Contact(a, b, seconds);
 			break;
 		case "show":
-			foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
-				if (words.Length < 2 || t.name == words[1]) Console.WriteLine(Describe(t.gameObject));
+			foreach (GameObject go in Named(words.Length < 2 ? null : words[1]))
+				Console.WriteLine(Describe(go));
 			break;
 		default:
 			throw new ArgumentException("no such command");

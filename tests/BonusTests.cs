@@ -68,7 +68,7 @@ public class BonusTests : Play {
 	public void J14_GlovesKnockPlayersAwayUntilTheirLifetimeEnds() {
 		StartMatch();
 		Take(game.glovesPref);
-		GameObject[] gloves = All("Glove(Clone)");
+		GameObject[] gloves = Program.Named("Glove(Clone)");
 		Assert.Equal(2, gloves.Length);
 		Assert.Equal(Game.bodies[0].leftArm.transform, gloves[0].transform.parent);
 		gloves[0].GetComponent<Rigidbody2D>().velocity = new Vector2(10, 0);
@@ -77,10 +77,10 @@ public class BonusTests : Play {
 		Do("wait 0.1");
 		Assert.Equal(20, Body(5).velocity.x);
 		Do("wait 15");
-		Assert.Empty(All("Glove(Clone)"));
+		Assert.Empty(Program.Named("Glove(Clone)"));
 		Take(game.glovesPref);
 		Do("move Ball(Clone) 26 0", "wait 3");
-		Assert.Empty(All("Glove(Clone)"));
+		Assert.Empty(Program.Named("Glove(Clone)"));
 	}
 
 	[Fact]
@@ -232,7 +232,7 @@ public class BonusTests : Play {
 		Do("move Anvil(Clone) -4 4", "contact Anvil(Clone) 0", "wait 0.1");
 		Assert.True(Game.bodies[0].dead);
 		Do("wait 5.2");
-		Assert.Single(All("Puff(Clone)"));
+		Assert.Single(Program.Named("Puff(Clone)"));
 		Assert.Null(Find("Anvil(Clone)"));
 		Do("key A", "move Ball(Clone) 26 0", "wait 3");
 		Assert.Null(Find("Anvil(Clone)"));

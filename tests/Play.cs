@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -29,9 +28,6 @@ public abstract class Play {
 	}
 
 	protected static GameObject Find(string name) { return GameObject.Find(name); }
-	protected static GameObject[] All(string name) {
-		return Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(go => go.name == name).ToArray();
-	}
 	protected static string Text(string name) { return Find(name).GetComponent<GUIText>().text; }
 	protected static string Texture(string name) { return Find(name).GetComponent<GUITexture>().texture?.name; }
 	protected static Rigidbody2D Body(int player) { return Game.bodies[player].GetComponent<Rigidbody2D>(); }
