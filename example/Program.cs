@@ -94,6 +94,7 @@ public static class Program {
 		if (renderer != null && !renderer.enabled) s += " hidden";
 		if (body != null && body.velocity.sqrMagnitude > 0) s += " velocity " + body.velocity;
 		if (body != null && body.isKinematic) s += " frozen";
+		if (go.GetComponent<BodyScript>() != null && go.GetComponent<BodyScript>().dead) s += " dead";
 		string scripts = string.Join(", ", go.GetComponentsInChildren<MonoBehaviour>().Where(m => m.gameObject == go).Select(m => m.GetType().Name));
 		return scripts.Length > 0 ? s + " [" + scripts + "]" : s;
 	}
