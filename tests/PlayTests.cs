@@ -55,10 +55,11 @@ public class PlayTests : Play {
 		foreach (bool impatient in new[] { false, true }) {
 			Game.options.impBots = impatient;
 			StartMatch();
-			Do("move 0 1 3");
 			Vector3 leg = Game.bodies[5].transform.TransformPoint(new Vector3(-1.34f, -1.05f, 0));
-			Do("move Ball(Clone) " + leg.x + " " + leg.y, "wait 2");
-			Assert.Equal(impatient, LongestKick(5, 1) > 10);
+			Do("move Ball(Clone) " + leg.x + " " + leg.y);
+			Assert.True(LongestKick(5, 3) > 10);
+			Do("move 0 1 3", "wait 0.4");
+			Assert.Equal(impatient, LongestKick(5, 1.2f) > 10);
 			Do("key Escape");
 		}
 	}

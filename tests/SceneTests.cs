@@ -14,15 +14,18 @@ public class SceneTests : Play {
 
 	[Fact]
 	public void J24_MusicNeverPlaysATrackTwiceInARow() {
-		AudioSource music = MusicSwapper.itself.GetComponent<AudioSource>();
-		string tracks = music.clip.name;
-		for (int i = 0; i < 1500; i++) {
+		for (int start = 0; start < 8; start++) {
+			Player.Load("Game");
 			Player.Frame();
-			if (music.clip.name != tracks.Split(' ').Last()) tracks += " " + music.clip.name;
+			AudioSource music = MusicSwapper.itself.GetComponent<AudioSource>();
+			string tracks = music.clip.name;
+			for (int i = 0; i < 460; i++) {
+				Player.Frame();
+				if (music.clip.name != tracks.Split(' ').Last()) tracks += " " + music.clip.name;
+			}
+			Assert.Equal(4, tracks.Split(' ').Length);
+			Assert.True(music.isPlaying);
 		}
-		Assert.True(tracks.Split(' ').Length >= 9);
-		Assert.True(tracks.Split(' ').Distinct().Count() > 2);
-		Assert.True(music.isPlaying);
 	}
 
 	[Fact]
