@@ -27,7 +27,6 @@ namespace UnityEngine {
 		public void SetColor(string name, Color value) { colors[name] = value; }
 		public Color GetColor(string name) { Color c; colors.TryGetValue(name, out c); return c; }
 		public void SetFloat(string name, float value) { floats[name] = value; }
-		public float GetFloat(string name) { float f; floats.TryGetValue(name, out f); return f; }
 	}
 
 	public class Renderer : Component {
@@ -96,7 +95,7 @@ namespace UnityEngine {
 	public class AudioSource : Behaviour {
 		public AudioClip clip;
 		public float pitch = 1;
-		public float time;
+		float time;
 		bool playing;
 
 		public bool isPlaying { get { return playing; } }

@@ -235,6 +235,7 @@ namespace UnityEngine {
 	public class Coroutine {
 		internal IEnumerator routine;
 		internal float wakeTime;
+		internal int frame;
 		internal bool endOfFrame;
 		internal Coroutine(IEnumerator routine) { this.routine = routine; }
 	}
@@ -299,6 +300,7 @@ namespace UnityEngine {
 			}
 			WaitForSeconds wait = c.routine.Current as WaitForSeconds;
 			c.wakeTime = wait != null ? Time.time + wait.seconds : 0;
+			c.frame = Player.frameCount;
 			c.endOfFrame = c.routine.Current is WaitForEndOfFrame;
 		}
 

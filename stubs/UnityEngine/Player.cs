@@ -17,6 +17,7 @@ namespace UnityEngine {
 		static HashSet<KeyCode> held = new HashSet<KeyCode>(), pressed = new HashSet<KeyCode>(), released = new HashSet<KeyCode>();
 		static bool mouseHeld, mousePressed, mouseReleased;
 		static float fixedTime;
+		internal static int frameCount;
 
 		public static Vector3 mousePosition;
 		public static Touch[] touches = new Touch[0];
@@ -60,6 +61,7 @@ namespace UnityEngine {
 		}
 
 		public static void Frame() {
+			frameCount++;
 			Input.keysDown = new HashSet<KeyCode>(pressed);
 			Input.keysUp = new HashSet<KeyCode>(released);
 			Input.keys = new HashSet<KeyCode>(held);
@@ -126,7 +128,7 @@ namespace UnityEngine {
 					MonoBehaviour m = c as MonoBehaviour;
 					if (m == null) continue;
 					foreach (Coroutine co in m.coroutines.ToArray())
-						if (co.endOfFrame == endOfFrame && co.wakeTime <= Time.time && m.coroutines.Contains(co)) m.Step(co);
+						if (co.endOfFrame == endOfFrame && (endOfFrame || co.frame < frameCount) && co.wakeTime <= Time.time && m.coroutines.Contains(co)) m.Step(co);
 				}
 		}
 
