@@ -1,4 +1,5 @@
 using System.Globalization;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -38,6 +39,7 @@ public class MenuTests : Play {
 	public void J3_OptionsShowTicksToggleSaveApplyAndGoBack() {
 		Do("click ButtonOptions");
 		Assert.Equal(Game.GameState.options, Game.state);
+		Assert.Equal(10, Object.FindObjectsOfType<GUITexture>().Count(t => t.name.StartsWith("tick") && t.enabled && t.GetComponent<GUIText>().text != ""));
 		Assert.Equal("Gore", Text("tickGore"));
 		Assert.Equal("TickT", Texture("tickGore"));
 		Assert.Equal("TickF", Texture("tickCeil"));

@@ -85,18 +85,21 @@ public class PlayTests : Play {
 		TextWriter console = Console.Out;
 		Console.SetOut(output);
 		try {
-			StartMatch();
 			Func<int> ads = () => output.ToString().Split('\n').Count(l => l.Trim() == "onAdNotFound");
+			Player.Load("Game");
+			Player.Frame();
+			Assert.Equal(1, ads());
+			StartMatch();
 			Do("move Ball(Clone) 19 3", "contact Ball(Clone) GoalR", "wait 3");
-			Assert.Equal(0, ads());
-			game.adGoalCounter = 9;
-			Do("contact Ball(Clone) GoalR", "wait 3");
 			Assert.Equal(1, ads());
-			Do("contact Ball(Clone) GoalR", "wait 3");
-			Assert.Equal(1, ads());
-			game.adLastSeen -= 90;
+			Game.itself.adGoalCounter = 9;
 			Do("contact Ball(Clone) GoalR", "wait 3");
 			Assert.Equal(2, ads());
+			Do("contact Ball(Clone) GoalR", "wait 3");
+			Assert.Equal(2, ads());
+			Game.itself.adLastSeen -= 90;
+			Do("contact Ball(Clone) GoalR", "wait 3");
+			Assert.Equal(3, ads());
 		} finally {
 			Console.SetOut(console);
 		}
