@@ -32,11 +32,10 @@ namespace UnityEngine {
 
 		public static Object Instantiate(Object original) {
 			GameObject go = original as GameObject ?? ((Component)original).gameObject;
-			return go.Copy(go.transform.position, go.transform.rotation);
+			return Instantiate(go, go.transform.position, go.transform.rotation);
 		}
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
-			GameObject go = original as GameObject ?? ((Component)original).gameObject;
-			return go.Copy(position, rotation);
+			return (original as GameObject ?? ((Component)original).gameObject).Copy(position, rotation);
 		}
 
 		public static T[] FindObjectsOfType<T>() where T : Object {
