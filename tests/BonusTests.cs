@@ -206,6 +206,11 @@ public class BonusTests : Play {
 		Spawn(game.mine, new Vector3(-8, 3, 0));
 		Do("contact Mine(Clone) Floor", "wait 0.1");
 		Assert.NotNull(Find("Mine(Clone)"));
+		Do("move Mine(Clone) -11 3", "contact Mine(Clone) 1#1", "wait 0.15");
+		Assert.True(Game.bodies[1].dead && Game.bodies[3].dead && !Game.bodies[0].dead);
+		Assert.Equal(1, Time.timeScale);
+		Do("wait 5");
+		Spawn(game.mine, new Vector3(-8, 3, 0));
 		Do("contact Mine(Clone) 1#1", "wait 0.15");
 		Assert.True(Game.bodies[0].dead && Game.bodies[3].dead);
 		Assert.Equal(0.05f, Time.timeScale);

@@ -57,13 +57,13 @@ public class SceneTests : Play {
 		BackGround3Script storm = Find("Backgrounds").GetComponent<BackgroundsController>().Backgrounds[1].GetComponent<BackGround3Script>();
 		if (!storm.gameObject.activeSelf) Do("click ButtonPlay", "key Escape");
 		Assert.Equal("Sky3", RenderSettings.skybox.name);
-		float brightest = 0;
+		bool flashed = false, dimmed = false;
 		for (int i = 0; i < 350; i++) {
 			Player.Frame();
-			brightest = System.Math.Max(brightest, RenderSettings.ambientIntensity);
+			flashed |= RenderSettings.ambientIntensity == storm.maxIntensity;
+			dimmed |= flashed && RenderSettings.ambientIntensity == storm.minIntensity;
 		}
-		Assert.Equal(storm.maxIntensity, brightest);
-		Assert.Equal(storm.minIntensity, RenderSettings.ambientIntensity);
+		Assert.True(dimmed);
 	}
 
 	[Fact]
