@@ -79,10 +79,15 @@ namespace UnityEngine {
 		public void SetActive(bool value) {
 			if (_activeSelf == value) return;
 			_activeSelf = value;
-			foreach (MonoBehaviour m in GetComponentsInChildren<MonoBehaviour>()) {
-				if (!value) m.StopAllCoroutines();
-				else if (live && activeInHierarchy) m.Wake();
-			}
+			if (value) WakeActive();
+			else foreach (MonoBehaviour m in GetComponentsInChildren<MonoBehaviour>()) m.StopAllCoroutines();
+		}
+
+		// Awake for the scripts of a live object and its children that are now active.
+		void WakeActive() {
+			if (live)
+				foreach (MonoBehaviour m in GetComponentsInChildren<MonoBehaviour>())
+					if (m.gameObject.activeInHierarchy) m.Wake();
 		}
 
 		public T AddComponent<T>() where T : Component {
@@ -154,7 +159,7 @@ namespace UnityEngine {
 			copy.name = name + "(Clone)";
 			copy.transform.position = position;
 			copy.transform.rotation = rotation;
-			copy.Awaken();
+			copy.WakeActive();
 			return copy;
 		}
 
@@ -178,21 +183,12 @@ namespace UnityEngine {
 				child.gameObject.CopyTree(go.transform, map);
 			return go;
 		}
-
-		void Awaken() {
-			if (!activeInHierarchy) return;
-			foreach (Component c in components)
-				if (c is MonoBehaviour) ((MonoBehaviour)c).Wake();
-			foreach (Transform child in transform.children.ToArray())
-				child.gameObject.Awaken();
-		}
 	}
 
 	public class Component : Object {
 		public GameObject gameObject { get; internal set; }
 		public Transform transform { get { return gameObject.transform; } }
 		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
-		public string tag { get { return gameObject.tag; } }
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
 
 		// Unity copies what the inspector shows: the public fields, and the engine's own state.
