@@ -7,6 +7,12 @@ using Xunit;
 public class PlayTests : Play {
 	static float FrontLeg(int player) { return Game.bodies[player].legFront.GetComponent<HingeJoint2D>().motor.motorSpeed; }
 
+	// Puts the ball at the bot's kicking foot.
+	static void BallAtLeg(int player) {
+		Vector3 leg = Game.bodies[player].transform.TransformPoint(new Vector3(-1.34f, -1.05f, 0));
+		Do(string.Format(System.Globalization.CultureInfo.InvariantCulture, "move Ball(Clone) {0} {1}", leg.x, leg.y));
+	}
+
 	// The most frames in a row that the player's front leg stays raised: a hop raises it for one,
 	// a kick for 0.3 s.
 	static int LongestKick(int player, float seconds) {
@@ -45,8 +51,7 @@ public class PlayTests : Play {
 		StartMatch();
 		Do("move Ball(Clone) -8 1", "velocity 5 0 0", "contact 5 Floor 2", "wait 1.5");
 		Assert.True(Body(5).velocity.x < 0);
-		Vector3 leg = Game.bodies[5].transform.TransformPoint(new Vector3(-1.34f, -1.05f, 0));
-		Do("move Ball(Clone) " + leg.x + " " + leg.y);
+		BallAtLeg(5);
 		Assert.True(LongestKick(5, 2) > 10);
 	}
 
@@ -55,8 +60,7 @@ public class PlayTests : Play {
 		foreach (bool impatient in new[] { false, true }) {
 			Game.options.impBots = impatient;
 			StartMatch();
-			Vector3 leg = Game.bodies[5].transform.TransformPoint(new Vector3(-1.34f, -1.05f, 0));
-			Do("move Ball(Clone) " + leg.x + " " + leg.y);
+			BallAtLeg(5);
 			Assert.True(LongestKick(5, 3) > 10);
 			Do("move 0 1 3", "wait 0.4");
 			Assert.Equal(impatient, LongestKick(5, 1.2f) > 10);

@@ -39,12 +39,7 @@ namespace UnityEngine {
 		}
 
 		public static T[] FindObjectsOfType<T>() where T : Object {
-			List<T> found = new List<T>();
-			foreach (GameObject go in Player.objects.ToArray())
-				if (go.activeInHierarchy)
-					foreach (Component c in go.components)
-						if (c is T && !c.destroyed) found.Add((T)(Object)c);
-			return found.ToArray();
+			return Player.Components<T>().FindAll(c => ((Component)(Object)c).gameObject.activeInHierarchy).ToArray();
 		}
 		public static T FindObjectOfType<T>() where T : Object {
 			T[] found = FindObjectsOfType<T>();

@@ -96,12 +96,13 @@ namespace UnityEngine {
 				}
 				float reach = radius + 1e-4f;
 				if (c.Distance(origin + d * lo) > reach) continue;
-				float near = 0, far = lo;
-				for (int i = 0; i < 20 && c.Distance(origin) > reach; i++) {
-					float m = (near + far) / 2;
-					if (c.Distance(origin + d * m) <= reach) far = m; else near = m;
+				if (c.Distance(origin) <= reach) lo = 0;
+				float near = 0;
+				for (int i = 0; i < 20 && lo > 0; i++) {
+					float m = (near + lo) / 2;
+					if (c.Distance(origin + d * m) <= reach) lo = m; else near = m;
 				}
-				hits.Add(new RaycastHit2D { collider = c, distance = c.Distance(origin) > reach ? far : 0 });
+				hits.Add(new RaycastHit2D { collider = c, distance = lo });
 			}
 			return hits.OrderBy(h => h.distance).ToArray();
 		}

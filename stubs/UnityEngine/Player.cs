@@ -85,9 +85,8 @@ namespace UnityEngine {
 				RunStarts();
 			}
 			Each(m => m.Send("Update"));
-			foreach (GameObject go in objects.ToArray())
-				foreach (Component c in go.components.ToArray())
-					if (c is AudioSource && go.activeInHierarchy) ((AudioSource)c).Advance();
+			foreach (AudioSource a in Components<AudioSource>())
+				if (a.gameObject.activeInHierarchy) a.Advance();
 			Resume(false);
 			Resume(true);
 
@@ -114,22 +113,24 @@ namespace UnityEngine {
 			}
 		}
 
+		// The components of type T on the live objects, as they stand now.
+		internal static List<T> Components<T>() {
+			List<T> found = new List<T>();
+			foreach (GameObject go in objects)
+				foreach (Component c in go.components)
+					if (c is T) found.Add((T)(object)c);
+			return found;
+		}
+
 		static void Each(Action<MonoBehaviour> message) {
-			foreach (GameObject go in objects.ToArray())
-				foreach (Component c in go.components.ToArray()) {
-					MonoBehaviour m = c as MonoBehaviour;
-					if (m != null && m.started && m.enabled && go.activeInHierarchy) message(m);
-				}
+			foreach (MonoBehaviour m in Components<MonoBehaviour>())
+				if (m.started && m.enabled && m.gameObject.activeInHierarchy) message(m);
 		}
 
 		static void Resume(bool endOfFrame) {
-			foreach (GameObject go in objects.ToArray())
-				foreach (Component c in go.components.ToArray()) {
-					MonoBehaviour m = c as MonoBehaviour;
-					if (m == null) continue;
-					foreach (Coroutine co in m.coroutines.ToArray())
-						if (co.endOfFrame == endOfFrame && (endOfFrame || co.frame < frameCount) && co.wakeTime <= Time.time && m.coroutines.Contains(co)) m.Step(co);
-				}
+			foreach (MonoBehaviour m in Components<MonoBehaviour>())
+				foreach (Coroutine co in m.coroutines.ToArray())
+					if (co.endOfFrame == endOfFrame && (endOfFrame || co.frame < frameCount) && co.wakeTime <= Time.time && m.coroutines.Contains(co)) m.Step(co);
 		}
 
 		static void StepContacts() {
