@@ -73,12 +73,21 @@ public static class Program {
 					Player.Contact(a, b, seconds);
 			break;
 		case "show":
+			if (words.Length < 2) Console.WriteLine("time scale " + Two(Time.timeScale) + (RenderSettings.skybox != null ? ", skybox " + RenderSettings.skybox.name : "") + ", ambient " + Two(RenderSettings.ambientIntensity));
 			foreach (GameObject go in Named(words.Length < 2 ? null : words[1]))
 				Console.WriteLine(Describe(go));
 			break;
 		default:
 			throw new ArgumentException("no such command");
 		}
+	}
+
+	static string Two(float f) {
+		return f.ToString("0.00", CultureInfo.InvariantCulture);
+	}
+
+	static string Colour(Color c) {
+		return "(" + string.Join(", ", new[] { c.r, c.g, c.b, c.a }.Select(Two)) + ")";
 	}
 
 	static string Describe(GameObject go) {
@@ -88,6 +97,9 @@ public static class Program {
 		GUITexture guiTexture = go.GetComponent<GUITexture>();
 		Renderer renderer = go.GetComponent<Renderer>();
 		Rigidbody2D body = go.GetComponent<Rigidbody2D>();
+		Light light = go.GetComponent<Light>();
+		AudioSource audio = go.GetComponent<AudioSource>();
+		Camera camera = go.GetComponent<Camera>();
 		if (guiText != null && guiText.text != string.Empty) s += " text \"" + guiText.text + "\"";
 		if (textMesh != null && textMesh.text != string.Empty) s += " text \"" + textMesh.text + "\"";
 		if (guiTexture != null && guiTexture.enabled && guiTexture.texture != null) s += " texture " + guiTexture.texture.name;
@@ -95,6 +107,12 @@ public static class Program {
 		if (body != null && body.velocity.sqrMagnitude > 0) s += " velocity " + body.velocity;
 		if (body != null && body.isKinematic) s += " frozen";
 		if (go.GetComponent<BodyScript>() != null && go.GetComponent<BodyScript>().dead) s += " dead";
+		if (renderer != null && renderer.material.mainTexture != null) s += " texture " + renderer.material.mainTexture.name;
+		if (renderer != null && !renderer.material.GetColor("_Emission").Equals(default(Color))) s += " emission " + Colour(renderer.material.GetColor("_Emission"));
+		if (light != null) s += light.enabled ? " light on " + Two(light.intensity) : " light off";
+		if (audio != null && audio.isPlaying) s += " plays " + audio.clip.name + (audio.pitch != 1 ? " pitch " + Two(audio.pitch) : "");
+		if (camera != null) s += " size " + Two(camera.orthographicSize);
+		if (camera != null && guiTexture != null && guiTexture.enabled && guiTexture.texture == null) s += " fade " + Two(guiTexture.color.a);
 		string scripts = string.Join(", ", go.GetComponentsInChildren<MonoBehaviour>().Where(m => m.gameObject == go).Select(m => m.GetType().Name));
 		return scripts.Length > 0 ? s + " [" + scripts + "]" : s;
 	}
