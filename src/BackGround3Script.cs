@@ -32,8 +32,8 @@ public class BackGround3Script : MonoBehaviour, IBackgroundSlate {
 			GetComponent<AudioSource>().PlayOneShot(scatter);
 		}
 	}
-	// Use this for initialization
-	void Start () {
+	// OnEnable is called each time the background is switched on
+	void OnEnable () {
 		StartCoroutine (LightningEffects ());
 	}
 

@@ -651,7 +651,7 @@ public class BodyScript : MonoBehaviour {
 
     bool BallIsFlyingToMe_Left()
     {
-        if(transform.position.x > (ball.transform.position.x + ball.GetComponent<Rigidbody2D>().velocity.x)*0.6f)
+        if(transform.position.x > ball.transform.position.x + ball.GetComponent<Rigidbody2D>().velocity.x*0.6f)
         {
             if(ball.transform.position.x > transform.position.x)
             {
@@ -663,7 +663,7 @@ public class BodyScript : MonoBehaviour {
 
     bool BallIsFlyingToMe_Right()
     {
-        if(transform.position.x < (ball.transform.position.x + ball.GetComponent<Rigidbody2D>().velocity.x)*0.6f)
+        if(transform.position.x < ball.transform.position.x + ball.GetComponent<Rigidbody2D>().velocity.x*0.6f)
         {
             if(ball.transform.position.x < transform.position.x)
             {

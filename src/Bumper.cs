@@ -16,7 +16,7 @@ public class Bumper : MonoBehaviour {
 			if (int.TryParse(col.name, out playerID)) {
 				BodyScript body = Game.bodies[playerID];
 				if (!body.dead) {
-					body.GetComponent<Rigidbody2D>().velocity = new Vector2(addSpeed - body.GetComponent<Rigidbody2D>().velocity.x, body.GetComponent<Rigidbody2D>().velocity.y);
+					body.GetComponent<Rigidbody2D>().velocity = new Vector2(addSpeed + body.GetComponent<Rigidbody2D>().velocity.x, body.GetComponent<Rigidbody2D>().velocity.y);
 					GetComponent<AudioSource>().Stop();
 					GetComponent<AudioSource>().pitch = Random.Range(0.95f, 1.10f);
 					GetComponent<AudioSource>().PlayOneShot(boing);

@@ -50,12 +50,14 @@ public class FuzComponent : MonoBehaviour {
 		Game.mutex = false;
 		Time.timeScale = 1;
 		yield return new WaitForSeconds(0.8f);
+		Destroy (headObject);
 		Destroy (this);
 	}
 	void DeniedEvent() {
-		StopAllCoroutines();
-		if (working)
+		if (working) {
+			StopAllCoroutines();
 			StartCoroutine(Denied());
+		}
 	}
 
 	void Terminate() {

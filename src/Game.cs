@@ -84,9 +84,7 @@ public class Game : MonoBehaviour {
 		if (slipperyChance>=randomnum) {
 			slipperyFloor.SetActive(true);
 			normalFloor.SetActive(false);
-			if (Application.systemLanguage==SystemLanguage.Russian) {
-				thedash = thedash + "Slippery";
-			}
+			thedash = thedash + "Slippery";
 		} else {
 			normalFloor.SetActive(true);
 			slipperyFloor.SetActive(false);
@@ -548,10 +546,10 @@ public class Game : MonoBehaviour {
 					options.cruelPhysics = !options.cruelPhysics;
 					tickCF.texture = options.cruelPhysics ? tickT : tickF;
 					PlayerPrefs.SetInt("CruelPhysics", options.cruelPhysics?1:0);
-					Physics2D.baumgarteScale = options.cruelPhysics ? 3.5f : 0.025f;
-			        Physics2D.baumgarteTOIScale = options.cruelPhysics ? 3.5f : 0.025f;
-					Physics2D.velocityIterations = options.cruelPhysics ? 1 : 20;
-			        Physics2D.positionIterations = options.cruelPhysics ? 1 : 15;
+					Physics2D.baumgarteScale = options.cruelPhysics ? 3.5f : 0.05f;
+			        Physics2D.baumgarteTOIScale = options.cruelPhysics ? 3.5f : 0.05f;
+					Physics2D.velocityIterations = options.cruelPhysics ? 2 : 30;
+			        Physics2D.positionIterations = options.cruelPhysics ? 2 : 20;
 				}
 			}
 
@@ -777,7 +775,7 @@ public class Game : MonoBehaviour {
 						ResetGame();
 					} else {
 						faded = true;
-						detime = Time.time+.5f;
+						detime = Time.unscaledTime+.5f;
 					}
 				} else {
 					if (Mathf.Abs(ball.transform.position.x)>25f) {

@@ -34,6 +34,8 @@ public class InvisibilityComponent : MonoBehaviour {
 	
 	void OnDestroy () {
 		BodyScript b = Game.bodies[localPlayerNumber];
+		Game.itself.RestartEvent -= Destroy;
+		b.DeadEvent -= Destroy;
 		b.head.GetComponent<Renderer>().enabled = true;
 		b.leftArm.GetComponent<Renderer>().enabled = true;
 		b.rightArm.GetComponent<Renderer>().enabled = true;

@@ -33,6 +33,7 @@ public class LazerComponent : MonoBehaviour {
 	int kills = -1;
 	
 	int exclude;
+	bool holdsMutex;
 	
 	CameraScript.ShakeObject myShake;
 	
@@ -193,6 +194,7 @@ public class LazerComponent : MonoBehaviour {
 		
 		if (Game.mutex == false) {
 			Game.mutex = true;
+			holdsMutex = true;
 			AudioSource VolSwap = MusicSwapper.itself.GetComponent<AudioSource>();
 			yield return new WaitForSeconds(0.1f);
 			float timescale = 0.05f;
@@ -213,6 +215,7 @@ public class LazerComponent : MonoBehaviour {
 			}
 			
 			Game.mutex = false;
+			holdsMutex = false;
 			yield return new WaitForSeconds(1f);
 			
 			Terminate();
@@ -241,14 +244,14 @@ public class LazerComponent : MonoBehaviour {
 		a.pitch = 1;
 		a.PlayOneShot(denied);
 		
-		if (Game.mutex == false)
-			StartCoroutine(Denied());
+		StartCoroutine(Denied());
 	}
 	
 	void Terminate () {
 		if (myShake != null) myShake.Clear();
-		// The mutex is released here whether or not this component took it.
-		Game.mutex = false;
+		// The mutex is released here only if this component took it.
+		if (holdsMutex)
+			Game.mutex = false;
 		Destroy(faec);
 		Destroy(beam);
 		Destroy(tm.gameObject);

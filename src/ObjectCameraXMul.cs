@@ -17,7 +17,7 @@ public class ObjectCameraXMul : MonoBehaviour {
 			// Speeds smaller than 0.4 in magnitude are pushed further away from zero in the same
 			// direction.
 			if (Mathf.Abs(pongMoveSpeed) < 0.4f) {
-				pongMoveSpeed += Mathf.Sign(pongMoveSpeed) * Random.Range(0.4f, pongMoveSpeed);
+				pongMoveSpeed += Mathf.Sign(pongMoveSpeed) * Random.Range(0.4f, Mathf.Abs(pongMoveSpeed));
 			}
 		}
 	}

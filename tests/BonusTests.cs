@@ -250,6 +250,8 @@ public class BonusTests : Play {
 		Body(0).velocity = Vector2.zero;
 		Do("contact 0#1 BumperL", "wait 0.1");
 		Assert.Equal(30, Body(0).velocity.x);
+		Do("contact 0#1 BumperL 0.04", "wait 0.1");
+		Assert.Equal(90, Body(0).velocity.x);
 		Do("contact 0 KillZoneL 0.2", "wait 0.2");
 		Assert.True(Game.bodies[0].dead);
 	}

@@ -56,14 +56,18 @@ public class SceneTests : Play {
 	public void StormBackgroundFlashesLightning() {
 		BackGround3Script storm = Find("Backgrounds").GetComponent<BackgroundsController>().Backgrounds[1].GetComponent<BackGround3Script>();
 		if (!storm.gameObject.activeSelf) Do("click ButtonPlay", "key Escape");
-		Assert.Equal("Sky3", RenderSettings.skybox.name);
-		bool flashed = false, dimmed = false;
-		for (int i = 0; i < 350; i++) {
-			Player.Frame();
-			flashed |= RenderSettings.ambientIntensity == storm.maxIntensity;
-			dimmed |= flashed && RenderSettings.ambientIntensity == storm.minIntensity;
+		// Then switched away and back, it flashes again.
+		for (int round = 0; round < 2; round++) {
+			Assert.Equal("Sky3", RenderSettings.skybox.name);
+			bool flashed = false, dimmed = false;
+			for (int i = 0; i < 350; i++) {
+				Player.Frame();
+				flashed |= RenderSettings.ambientIntensity == storm.maxIntensity;
+				dimmed |= flashed && RenderSettings.ambientIntensity == storm.minIntensity;
+			}
+			Assert.True(dimmed);
+			Do("click ButtonPlay", "key Escape", "click ButtonPlay", "key Escape");
 		}
-		Assert.True(dimmed);
 	}
 
 	[Fact]

@@ -78,7 +78,7 @@ namespace UnityEngine {
 			else foreach (MonoBehaviour m in GetComponentsInChildren<MonoBehaviour>()) m.StopAllCoroutines();
 		}
 
-		// Awake for the scripts of a live object and its children that are now active.
+		// Awake and OnEnable for the scripts of a live object and its children that are now active.
 		void WakeActive() {
 			if (live)
 				foreach (MonoBehaviour m in GetComponentsInChildren<MonoBehaviour>())
@@ -242,11 +242,14 @@ namespace UnityEngine {
 		internal List<Coroutine> coroutines = new List<Coroutine>();
 		static Dictionary<KeyValuePair<Type, string>, MethodInfo> methods = new Dictionary<KeyValuePair<Type, string>, MethodInfo>();
 
+		// Awake once, then OnEnable each time the script becomes active.
 		internal void Wake() {
-			if (awoken) return;
-			awoken = true;
-			Player.pending.Add(this);
-			Send("Awake");
+			if (!awoken) {
+				awoken = true;
+				Player.pending.Add(this);
+				Send("Awake");
+			}
+			if (enabled) Send("OnEnable");
 		}
 
 		// Calls the script's own method of that name, if it has one; an exception is printed
