@@ -5,7 +5,7 @@ public class Game : MonoBehaviour {
 	public static int playerNum = 2;
 	public static float pretime = -1f;
 
-	public static bool noRealunch = false;
+	public static bool noRelaunch = false;
 
 	public static Game itself;
 
@@ -73,10 +73,10 @@ public class Game : MonoBehaviour {
 	GUITexture playerNumGr;
 	GUITexture backButton;
 
-	bool playButtonS = false, optionsButtonS = false;
+	bool playButtonPressed = false, optionsButtonPressed = false;
 
 	private void SetParams() {
-		string thedash = string.Empty;
+		string modifiers = string.Empty;
 		
 		float randomnum;
 		
@@ -84,7 +84,7 @@ public class Game : MonoBehaviour {
 		if (slipperyChance>=randomnum) {
 			slipperyFloor.SetActive(true);
 			normalFloor.SetActive(false);
-			thedash = thedash + "Slippery";
+			modifiers = modifiers + "Slippery";
 		} else {
 			normalFloor.SetActive(true);
 			slipperyFloor.SetActive(false);
@@ -97,8 +97,8 @@ public class Game : MonoBehaviour {
 				if (body.number+1 <= playerNum/2 || (body.number >= 5 && body.number-4 <= playerNum/2))
 					body.headless = true;
 			}
-			if (thedash.Length!=0) thedash = thedash + " + ";
-			thedash = thedash + "Headless";
+			if (modifiers.Length!=0) modifiers = modifiers + " + ";
+			modifiers = modifiers + "Headless";
 		} else {
 			isHeadless = false;
 			foreach(BodyScript body in bodies) {
@@ -114,8 +114,8 @@ public class Game : MonoBehaviour {
 				if (body.number+1 <= playerNum/2 || (body.number >= 5 && body.number-4 <= playerNum/2))
 					body.armless = true;
 			}
-			if (thedash.Length!=0) thedash = thedash + " + ";
-			thedash = thedash + "Armless";
+			if (modifiers.Length!=0) modifiers = modifiers + " + ";
+			modifiers = modifiers + "Armless";
 		} else {
 			isArmless = false;
 			foreach(BodyScript body in bodies) {
@@ -127,8 +127,8 @@ public class Game : MonoBehaviour {
 		randomnum = UnityEngine.Random.Range(0f, 100f);
 		if (heavyBallChance>=randomnum) {
 			ball.GetComponent<Rigidbody2D>().mass = heavyBallMass;
-			if (thedash.Length!=0) thedash = thedash + " + ";
-			thedash = thedash + "Heavy ball";
+			if (modifiers.Length!=0) modifiers = modifiers + " + ";
+			modifiers = modifiers + "Heavy ball";
 		} else {
 			ball.GetComponent<Rigidbody2D>().mass = normalBallMass;
 		}
@@ -137,13 +137,13 @@ public class Game : MonoBehaviour {
 		if (bumpersChance>=randomnum) {
 			bumpers[0].SetActive(true);
 			bumpers[1].SetActive(true);
-			if (thedash.Length!=0) thedash = thedash + " + ";
-			thedash = thedash + "Bumpers";
+			if (modifiers.Length!=0) modifiers = modifiers + " + ";
+			modifiers = modifiers + "Bumpers";
 		} else {
 			bumpers[0].SetActive(false);
 			bumpers[1].SetActive(false);
 		}
-		chanceText.text = thedash;
+		chanceText.text = modifiers;
 		chanceTime = Time.time;
 	}
 
@@ -162,9 +162,8 @@ public class Game : MonoBehaviour {
 			}
 		}
 
-		Mine[] mines = GameObject.FindObjectsOfType<Mine>();
-		foreach (Mine mina in mines)
-			GameObject.Destroy(mina.gameObject);
+		foreach (Mine m in GameObject.FindObjectsOfType<Mine>())
+			GameObject.Destroy(m.gameObject);
 
 		ball  = (Instantiate(ballPref, new Vector3(0f,15f,0f), Quaternion.identity) as GameObject).GetComponent<Ball>();
 		state = GameState.pregame;
@@ -178,7 +177,7 @@ public class Game : MonoBehaviour {
 	}
 
 	private void PlayButtonDown() {
-		if (mutex || noRealunch) return;
+		if (mutex || noRelaunch) return;
 		playButton.texture = buttonPlayUp;
 		optionsButton.texture = buttonOptionsUp;
 		playerNumGr.texture = tickF;
@@ -246,7 +245,7 @@ public class Game : MonoBehaviour {
 			tickGraphics.GetComponent<GUIText>().text = "Enhanced graphics";
 		}
 
-		optionsButtonS = true;
+		optionsButtonPressed = true;
 	}
 
 	private void OptionsButtonDown() {
@@ -281,7 +280,7 @@ public class Game : MonoBehaviour {
 		state = GameState.menu;
 	}
 
-	void CreateTick(string name, int pitch, ref GUITexture theTick, Color32 color) {
+	void CreateTick(string name, int row, ref GUITexture theTick, Color32 color) {
 		GameObject go = new GameObject(name);
 		theTick = go.AddComponent<GUITexture>();
 		GUIText gtxt = go.AddComponent<GUIText>();
@@ -294,7 +293,7 @@ public class Game : MonoBehaviour {
 		gtxt.color = color;
 		gtxt.text = string.Empty;
 
-		theTick.transform.position = new Vector3(0.35f, .95f-pitch*.075f, 0f);
+		theTick.transform.position = new Vector3(0.35f, .95f-row*.075f, 0f);
 		theTick.transform.localScale = new Vector3(0.045f, 0.08f,1f);
 	}
 
@@ -399,9 +398,8 @@ public class Game : MonoBehaviour {
 		playerNum = 2;
 		UpdateOptions(true);
 		score.text = string.Empty;
-		BodyScript[] buf = GameObject.FindObjectsOfType<BodyScript>();
 		bodies = new BodyScript[10];
-		foreach (BodyScript body in buf)
+		foreach (BodyScript body in GameObject.FindObjectsOfType<BodyScript>())
 			bodies[body.name[0]-'0'] = body;
 
 		fuzroSpawner     = new BonusSpawner(fuzropref, 75, 180, Time.time, options.rain);
@@ -414,36 +412,33 @@ public class Game : MonoBehaviour {
 		anvilSpawner		= new BonusSpawner(anvilPref, 20, 150, Time.time, options.rain);
 		glovesSpawner		= new BonusSpawner(glovesPref, 65, 180, Time.time, options.rain);
 		
-		GameObject go0 = new GameObject("ButtonPlay");
-		playButton = go0.AddComponent<GUITexture>();
+		playButton = new GameObject("ButtonPlay").AddComponent<GUITexture>();
 		playButton.transform.position = new Vector3(.5f, .5f, 0f);
 		playButton.texture = buttonPlayUp;
 		playButton.transform.localScale = new Vector3(0.18f, 0.32f,1f);
 
-		GameObject go0b = new GameObject("ButtonBack");
-		backButton = go0b.AddComponent<GUITexture>();
+		backButton = new GameObject("ButtonBack").AddComponent<GUITexture>();
 		backButton.transform.position = new Vector3(.5f, .5f, 0f);
 		backButton.texture = null;
 		backButton.transform.localScale = new Vector3(0.18f, 0.32f,1f);
 
-		GameObject go1 = new GameObject("ButtonOptions");
-		optionsButton = go1.AddComponent<GUITexture>();
+		optionsButton = new GameObject("ButtonOptions").AddComponent<GUITexture>();
 		optionsButton.transform.position = new Vector3(.5f, .08f, 0f);
 		optionsButton.transform.localScale = new Vector3(0.09f, 0.16f,1f);
 		optionsButton.texture = buttonOptionsUp;
 
-		GameObject go2 = new GameObject("ButtonPlayerNum");
-		playerNumGr = go2.AddComponent<GUITexture>();
-		GUIText nappa = go2.AddComponent<GUIText>();
-		go2.transform.position = new Vector3(.5f, .75f, 0f);
-		go2.transform.localScale = new Vector3(0.09f, 0.16f,1f);
+		GameObject go = new GameObject("ButtonPlayerNum");
+		playerNumGr = go.AddComponent<GUITexture>();
+		GUIText playerNumText = go.AddComponent<GUIText>();
+		go.transform.position = new Vector3(.5f, .75f, 0f);
+		go.transform.localScale = new Vector3(0.09f, 0.16f,1f);
 
 
-		nappa.font = textPref.font;
-		nappa.fontSize = textPref.fontSize+15;
-		nappa.anchor = TextAnchor.MiddleCenter;
-		nappa.alignment = TextAlignment.Center;
-		nappa.color = new Color32(182, 255, 50, 255);
+		playerNumText.font = textPref.font;
+		playerNumText.fontSize = textPref.fontSize+15;
+		playerNumText.anchor = TextAnchor.MiddleCenter;
+		playerNumText.alignment = TextAlignment.Center;
+		playerNumText.color = new Color32(182, 255, 50, 255);
 		playerNumGr.GetComponent<GUIText>().text = "2";
 		playerNumGr.texture = tickF;
 
@@ -469,15 +464,15 @@ public class Game : MonoBehaviour {
 			if (inTouches[0].phase == TouchPhase.Ended || Input.GetMouseButtonUp(0)) {
 				playButton.texture = buttonPlayUp;
 				PlayButtonUp();
-				playButtonS = false;
-			} else if (!playButtonS) {
-				playButtonS = true;
+				playButtonPressed = false;
+			} else if (!playButtonPressed) {
+				playButtonPressed = true;
 				playButton.texture = buttonPlayDown;	
 			}
 		} else {
-			if (playButtonS) {
+			if (playButtonPressed) {
 				playButton.texture = buttonPlayUp;
-				playButtonS = false;
+				playButtonPressed = false;
 			}
 		}
 	}
@@ -495,15 +490,15 @@ public class Game : MonoBehaviour {
 				} else {
 					OptionsButtonUp();
 				}
-				optionsButtonS = false;
-			} else if (!optionsButtonS) {
-				optionsButtonS = true;
+				optionsButtonPressed = false;
+			} else if (!optionsButtonPressed) {
+				optionsButtonPressed = true;
 				optionsButton.texture = buttonOptionsDown;	
 			}
 		} else {
-			if (optionsButtonS) {
+			if (optionsButtonPressed) {
 				optionsButton.texture = reverse?buttonOptionsDown:buttonOptionsUp;
-				optionsButtonS = false;
+				optionsButtonPressed = false;
 			}
 		}
 	}
@@ -691,8 +686,7 @@ public class Game : MonoBehaviour {
 		scoreTextLeft.SetActive(false);
 		scoreTextRight.SetActive(false);
 		faded = false;
-		Explosion[] explosions = GameObject.FindObjectsOfType<Explosion>();
-		foreach (Explosion expl in explosions)
+		foreach (Explosion expl in GameObject.FindObjectsOfType<Explosion>())
 			GameObject.Destroy(expl.gameObject);
 
 		SetParams();
@@ -787,8 +781,8 @@ public class Game : MonoBehaviour {
 					
 					if (Input.touchCount > 0) {
 						Rect buttonRect = backButton.GetScreenRect();
-						foreach (Touch touchy in Input.touches)
-							if (buttonRect.Contains(touchy.position) && touchy.phase==TouchPhase.Ended) {
+						foreach (Touch touch in Input.touches)
+							if (buttonRect.Contains(touch.position) && touch.phase==TouchPhase.Ended) {
 								PlayButtonDown();
 							}
 					}
@@ -808,8 +802,8 @@ public class Game : MonoBehaviour {
 				score.text = (pretime-Time.time).ToString("0.0");
 				if (Input.touchCount > 0) {
 					Rect buttonRect = backButton.GetScreenRect();
-					foreach (Touch touchy in Input.touches)
-						if (buttonRect.Contains(touchy.position) && touchy.phase==TouchPhase.Ended) {
+					foreach (Touch touch in Input.touches)
+						if (buttonRect.Contains(touch.position) && touch.phase==TouchPhase.Ended) {
 							PlayButtonDown();
 							score.text = "0-0";
 						}
