@@ -13,7 +13,7 @@ public class BodyScript : MonoBehaviour {
     public float maxAccel = 100.0f;
 
     private Vector2 oldvel;
-	private float rose;
+	private float legSpeed;
     public bool team;
     public float debug;
 
@@ -268,7 +268,7 @@ public class BodyScript : MonoBehaviour {
 
     private void Action()
     {
-		rose = legRaiseSpeed;
+		legSpeed = legRaiseSpeed;
 		MoveLeg ();
     }
 
@@ -375,27 +375,27 @@ public class BodyScript : MonoBehaviour {
 
 	private void MoveLeg()
     {
-        JointMotor2D fronmo;
-        fronmo = new JointMotor2D();
+        JointMotor2D frontMotor;
+        frontMotor = new JointMotor2D();
 
-        JointMotor2D backmo;
-        backmo = new JointMotor2D();
+        JointMotor2D backMotor;
+        backMotor = new JointMotor2D();
 
-        fronmo.maxMotorTorque = 1000;
-        backmo.maxMotorTorque = 1000;
+        frontMotor.maxMotorTorque = 1000;
+        backMotor.maxMotorTorque = 1000;
 
 		if (!team)
         {
-			fronmo.motorSpeed = - rose;
-			backmo.motorSpeed = rose;
+			frontMotor.motorSpeed = - legSpeed;
+			backMotor.motorSpeed = legSpeed;
 		}
 		else
         {
-			fronmo.motorSpeed = rose;
-			backmo.motorSpeed = - rose;
+			frontMotor.motorSpeed = legSpeed;
+			backMotor.motorSpeed = - legSpeed;
 		}
-        front.motor = fronmo;
-        back.motor = backmo;
+        front.motor = frontMotor;
+        back.motor = backMotor;
 	}
 
 
@@ -422,7 +422,7 @@ public class BodyScript : MonoBehaviour {
         }
     }
 
-    private void _Pushup(float tx)
+    private void BotPushup(float tx)
     {
         if (feets[0].collided || feets[1].collided)
         {
@@ -440,9 +440,9 @@ public class BodyScript : MonoBehaviour {
             if (allowTorque && !dead)
             {
                 float angular = transform.rotation.eulerAngles.z - 180;
-                var nuget = Mathf.Clamp(GetComponent<Rigidbody2D>().angularVelocity, -200f, 200f) / (Game.options.sanicMode ? 20f : 3);
+                var damping = Mathf.Clamp(GetComponent<Rigidbody2D>().angularVelocity, -200f, 200f) / (Game.options.sanicMode ? 20f : 3);
                 GetComponent<Rigidbody2D>().AddTorque(
-                    (Game.options.sanicMode?3: 1)*-rotforce*((Mathf.Abs(angular)-180)*Mathf.Sign(angular)+nuget),
+                    (Game.options.sanicMode?3: 1)*-rotforce*((Mathf.Abs(angular)-180)*Mathf.Sign(angular)+damping),
                     ForceMode2D.Force);
             }
         }
@@ -450,9 +450,9 @@ public class BodyScript : MonoBehaviour {
 
     void InputBegin(float ofs)
     {
-        feets[1].GetComponent<Rigidbody2D>().angularVelocity += team ? rose / 20f : -rose / 20f;
+        feets[1].GetComponent<Rigidbody2D>().angularVelocity += team ? legSpeed / 20f : -legSpeed / 20f;
         Action();
-        _Pushup(ofs);
+        BotPushup(ofs);
     }
 
     void InputStat()
@@ -466,7 +466,7 @@ public class BodyScript : MonoBehaviour {
     {
         if (!dead)
         {
-		    rose = -legRaiseSpeed;
+		    legSpeed = -legRaiseSpeed;
             MoveLeg();
 
             allowTorque = true;
@@ -486,7 +486,7 @@ public class BodyScript : MonoBehaviour {
                                 pressed = true;
                                 if (t.phase == TouchPhase.Began)
                                 {
-                                    feets[1].GetComponent<Rigidbody2D>().angularVelocity += team ? rose / 20f : -rose / 20f;
+                                    feets[1].GetComponent<Rigidbody2D>().angularVelocity += team ? legSpeed / 20f : -legSpeed / 20f;
                                     Action();
                                     Pushup(t.position.x);
                                     button.texture = buttonDown;
@@ -509,7 +509,7 @@ public class BodyScript : MonoBehaviour {
                     pressed = true;
                     if (Input.GetMouseButtonDown(0))
                     {
-                        feets[1].GetComponent<Rigidbody2D>().angularVelocity += team ? rose / 20f : -rose / 20f;
+                        feets[1].GetComponent<Rigidbody2D>().angularVelocity += team ? legSpeed / 20f : -legSpeed / 20f;
                         Action();
                         Pushup(Input.mousePosition.x);
                         button.texture = buttonDown;
@@ -530,7 +530,7 @@ public class BodyScript : MonoBehaviour {
                     if (Input.GetKeyDown(mykey))
                     {
                         pressed = true;
-                        feets[1].GetComponent<Rigidbody2D>().angularVelocity += team ? rose / 20f : -rose / 20f;
+                        feets[1].GetComponent<Rigidbody2D>().angularVelocity += team ? legSpeed / 20f : -legSpeed / 20f;
                         Action();
                         Pushup();
                         button.texture = buttonDown;
@@ -556,7 +556,7 @@ public class BodyScript : MonoBehaviour {
                 if (Input.GetKeyDown(KeyCode.Space))
                 {
                     Pushup(buttonRect.center.x);
-                    feets[1].GetComponent<Rigidbody2D>().angularVelocity += team ? rose / 20f : -rose / 20f;
+                    feets[1].GetComponent<Rigidbody2D>().angularVelocity += team ? legSpeed / 20f : -legSpeed / 20f;
                 }
                 if (Input.GetKey(KeyCode.Space))
                 {
