@@ -17,13 +17,13 @@ public class BackGround3Script : MonoBehaviour, IBackgroundSlate {
 			yield return new WaitForSeconds(Random.Range(minTime,maxTime));
 			if(!gameObject.activeSelf)
 				continue;
-			float alpha = 2.5f;
-			RenderSettings.skybox.SetFloat("_Exposure", alpha);
+			float exposure = 2.5f;
+			RenderSettings.skybox.SetFloat("_Exposure", exposure);
 			RenderSettings.ambientIntensity = maxIntensity;
 			yield return new WaitForSeconds(0.08f);
 			for (int i=0; i<20; i++) {
-				alpha = Mathf.Lerp(alpha, 0.35f, 0.25f);
-				RenderSettings.skybox.SetFloat("_Exposure", alpha);
+				exposure = Mathf.Lerp(exposure, 0.35f, 0.25f);
+				RenderSettings.skybox.SetFloat("_Exposure", exposure);
 				RenderSettings.ambientIntensity = Mathf.Lerp(RenderSettings.ambientIntensity, _minIntensity, 0.25f);
 				yield return new WaitForEndOfFrame();
 			}

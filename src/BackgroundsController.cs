@@ -12,11 +12,11 @@ public class BackgroundsController : MonoBehaviour {
 		}
 		Switch ();
 		Game.itself.MatchEndedEvent += Switch;
-		Game.itself.RestartEvent += Event;
+		Game.itself.RestartEvent += CountRestart;
 		Game.itself.GraphicsChanged += UpdateBackground;
 	}
 
-	void Event()
+	void CountRestart()
 	{
 		restartsCount++;
 		if (restartsCount >= relaunchesToSwitch)
@@ -50,7 +50,7 @@ public class BackgroundsController : MonoBehaviour {
 	void OnDestroy()
 	{
 		Game.itself.MatchEndedEvent -= Switch;
-		Game.itself.RestartEvent -= Event;
+		Game.itself.RestartEvent -= CountRestart;
 		Game.itself.GraphicsChanged -= UpdateBackground;
 	}
 }

@@ -29,11 +29,10 @@ public class Ball : MonoBehaviour {
 			if(myShakeObject!=null)
 				myShakeObject.Clear();
 			bool hitted=false;
-			var res=Physics2D.CircleCastAll(transform.position, 1, GetComponent<Rigidbody2D>().velocity*Time.deltaTime, (GetComponent<Rigidbody2D>().velocity*Time.deltaTime).magnitude);
-			foreach(var hit in res){
-				int res_i;
-				if(hit.collider.name.Length==1 && int.TryParse(hit.collider.name, out res_i) && !Game.bodies[res_i].dead){
-					Game.bodies[res_i].Dismember();
+			foreach(var hit in Physics2D.CircleCastAll(transform.position, 1, GetComponent<Rigidbody2D>().velocity*Time.deltaTime, (GetComponent<Rigidbody2D>().velocity*Time.deltaTime).magnitude)){
+				int playerNumber;
+				if(hit.collider.name.Length==1 && int.TryParse(hit.collider.name, out playerNumber) && !Game.bodies[playerNumber].dead){
+					Game.bodies[playerNumber].Dismember();
 					Time.timeScale=0;
 					GetComponent<AudioSource>().PlayOneShot(punch);
 					pause=Time.unscaledTime+0.3f;

@@ -21,22 +21,22 @@ public class BoxingGlover : MonoBehaviour {
 	void OnTriggerStay2D(Collider2D coll) {
 		if (Game.isArmless)
 			return;
-		int typePlayerNumber;
+		int playerNumber;
 		if (coll.gameObject.GetComponent<Rigidbody2D>() != null) {
-			if (int.TryParse(coll.name, out typePlayerNumber)) {
-				if (!Game.bodies[typePlayerNumber].dead) {
+			if (int.TryParse(coll.name, out playerNumber)) {
+				if (!Game.bodies[playerNumber].dead) {
 					GameObject p = (GameObject) Instantiate(glovePref);
-					p.transform.parent = Game.bodies[typePlayerNumber].leftArm.transform;
+					p.transform.parent = Game.bodies[playerNumber].leftArm.transform;
 					p.transform.localScale = new Vector3(4f, 4/4.5f, 1);
 					p.transform.localPosition = new Vector3(0.2f, -0.545f, -0.1f);
 					p.transform.localRotation = Quaternion.identity;
-					p.layer = 8 + typePlayerNumber;
+					p.layer = 8 + playerNumber;
 					p = (GameObject) Instantiate(glovePref);
-					p.transform.parent = Game.bodies[typePlayerNumber].rightArm.transform;
+					p.transform.parent = Game.bodies[playerNumber].rightArm.transform;
 					p.transform.localScale = new Vector3(-4f, 4/4.5f, 1);
 					p.transform.localPosition = new Vector3(-0.2f, -0.545f, -0.1f);
 					p.transform.localRotation = Quaternion.identity;
-					p.layer = 8 + typePlayerNumber;
+					p.layer = 8 + playerNumber;
 					Destroy(gameObject);
 				}
 			}

@@ -20,7 +20,7 @@ public class LazerComponent : MonoBehaviour {
 	public GUIText killCounterText;
 	public GameObject killCounterTextPrefab;
 	public string[] textSeq;
-	int ti;
+	int textIndex;
 	public float[] times;
 	/// <summary>
 	/// This working copy of times is consumed from the front, one entry per caption step.
@@ -66,7 +66,7 @@ public class LazerComponent : MonoBehaviour {
 		killCounterText.text = string.Empty;
 		_times = new List<float>(times);
 		startTime = Time.time;
-		ti = 0;
+		textIndex = 0;
 		faec.transform.position = transform.position + Vector3.back * 4;
 		faec.transform.rotation = transform.rotation;
 		faec.transform.localScale = Vector3.one * 3;
@@ -86,7 +86,7 @@ public class LazerComponent : MonoBehaviour {
 		// Parenting makes the face follow the head and the beam follow the face.
 		beam.transform.parent = faec.transform;
 		
-		tm.text = textSeq[ti];
+		tm.text = textSeq[textIndex];
 		tm.transform.position = transform.position + Vector3.up * 2;
 		
 		GetComponent<AudioSource>().PlayOneShot(sound);
@@ -150,10 +150,10 @@ public class LazerComponent : MonoBehaviour {
 			if (_times.Count != 0) {
 				if (_times[0] + startTime < Time.time) {
 					_times.RemoveAt(0);
-					ti++;
-					// ti reaches 4 on the last removal; this guard keeps it inside textSeq.
-					if (ti < 4)
-						tm.text = textSeq[ti];
+					textIndex++;
+					// textIndex reaches 4 on the last removal; this guard keeps it inside textSeq.
+					if (textIndex < 4)
+						tm.text = textSeq[textIndex];
 				}
 			} else {
 				myShake = CameraScript.itself.AddShake(this, false, 0.3f);
@@ -195,21 +195,21 @@ public class LazerComponent : MonoBehaviour {
 		if (Game.mutex == false) {
 			Game.mutex = true;
 			holdsMutex = true;
-			AudioSource VolSwap = MusicSwapper.itself.GetComponent<AudioSource>();
+			AudioSource musicAudio = MusicSwapper.itself.GetComponent<AudioSource>();
 			yield return new WaitForSeconds(0.1f);
 			float timescale = 0.05f;
 			Time.timeScale = timescale;
-			VolSwap.pitch = 0.05f;
+			musicAudio.pitch = 0.05f;
 			yield return new WaitForSeconds(0.025f);
 			while (true) {
 				timescale += 0.05f;
 				if (timescale >= 1) {
 					timescale = 1;
-					VolSwap.pitch = timescale;
+					musicAudio.pitch = timescale;
 					Time.timeScale = timescale;
 					break;
 				}
-				VolSwap.pitch = timescale;
+				musicAudio.pitch = timescale;
 				Time.timeScale = timescale;
 				yield return new WaitForEndOfFrame();
 			}

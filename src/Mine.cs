@@ -26,16 +26,16 @@ public class Mine : MonoBehaviour {
 	}
 	
 	int counter;
-	bool s;
+	bool texState;
 	void FixedUpdate () {
 		counter++;
 		// The counter must reach 26 before the state toggles, so with a 0.02 s fixed step the mine
 		// blinks about every 0.52 s.
 		if (counter > 25) {
 			counter = 0;
-			GetComponent<Renderer>().material.mainTexture = s ? mineOn : mineOff;
-			bloom.GetComponent<Renderer>().enabled = s;
-			s = !s;
+			GetComponent<Renderer>().material.mainTexture = texState ? mineOn : mineOff;
+			bloom.GetComponent<Renderer>().enabled = texState;
+			texState = !texState;
 		}
 	}
 

@@ -7,7 +7,7 @@ using UnityEngine;
 public class MusicSwapper : MonoBehaviour {
 	public AudioClip[] music;
 	public bool switchNow;
-	int playin;
+	int playing;
 	int lastPlaying = 100;
 	public static MusicSwapper itself;
 	
@@ -49,7 +49,7 @@ public class MusicSwapper : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		itself = this;
-		GetComponent<AudioSource>().clip = music[playin = Random.Range(0, music.Length)];
+		GetComponent<AudioSource>().clip = music[playing = Random.Range(0, music.Length)];
 		GetComponent<AudioSource>().Play();
 	}
 	
@@ -61,13 +61,13 @@ public class MusicSwapper : MonoBehaviour {
 			switchNow = false;
 		}
 		if (_play && !GetComponent<AudioSource>().isPlaying) {
-			lastPlaying = playin;
+			lastPlaying = playing;
 			// The draw leaves out the top index, and shifting up any index at or above the last
 			// one skips the previous clip. Example: with 4 clips and 2 last, draws 0 to 2 become
 			// 0, 1 or 3.
-			playin = Random.Range(0, music.Length - 1);
-			if (playin >= lastPlaying) playin++;
-			GetComponent<AudioSource>().clip = music[playin];
+			playing = Random.Range(0, music.Length - 1);
+			if (playing >= lastPlaying) playing++;
+			GetComponent<AudioSource>().clip = music[playing];
 			GetComponent<AudioSource>().Play();
 		}
 	}

@@ -193,9 +193,9 @@ public class SuperKickComponent : MonoBehaviour
             int n = collisionInfo.collider.name[0] - 48;
             BodyScript kicked = Game.bodies[n];
             
-            BodyScript i = Game.bodies[localPlayerNumber];
+            BodyScript localPlayer = Game.bodies[localPlayerNumber];
             
-            if(!kicked.dead && kicked.team != i.team)
+            if(!kicked.dead && kicked.team != localPlayer.team)
             {
                 alreadyKicked = true;
                 kickedCollider = collisionInfo.collider;
