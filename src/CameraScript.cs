@@ -18,8 +18,7 @@ public class CameraScript : MonoBehaviour {
 			if (isTimescaleDependent && Time.timeScale != 1) {
 				return new Vector2(0,0);
 			}
-			Vector2 Shake = new Vector2(Random.Range(-shakeRange, shakeRange), Random.Range(-shakeRange, shakeRange));
-			return Shake;
+			return new Vector2(Random.Range(-shakeRange, shakeRange), Random.Range(-shakeRange, shakeRange));
 		}
 		public bool IsNeedToBeDeleted() {
 			return linkedObject==null;
@@ -65,7 +64,7 @@ public class CameraScript : MonoBehaviour {
 	public ShakeObject AddShake (UnityEngine.Object linkedObject, bool isTimescaleDependent, float shakeRange = 0.01f) {
 		ShakeObject newShake = new ShakeObject (linkedObject, shakeRange, isTimescaleDependent);
 		shakes.Add (newShake);
-		return shakes[shakes.Count - 1];
+		return newShake;
 	}
 
 	Vector3 targetPosition;
@@ -145,15 +144,14 @@ public class CameraScript : MonoBehaviour {
 				Camera.main.orthographicSize = Mathf.Lerp (Camera.main.orthographicSize, viewSize, 1.5f * Time.deltaTime);
 				break;
 			case CameraState.Targeting:
-				Vector2 tempTarget = (Vector2) targetPosition;
-				transform.position = Vector3.Lerp (transform.position, new Vector3 (tempTarget.x, tempTarget.y, -10), 5f * Time.fixedDeltaTime);
+				transform.position = Vector3.Lerp (transform.position, new Vector3 (targetPosition.x, targetPosition.y, -10), 5f * Time.fixedDeltaTime);
 				
 				
 				Camera.main.orthographicSize = Mathf.Lerp (Camera.main.orthographicSize, targetOrthoSize, 1.5f * Time.deltaTime);
 				break;
 			case CameraState.TargetingObject:
 				if (targetObject != null) {
-					Vector2 objectTarget = (Vector2) targetObject.transform.position;
+					Vector2 objectTarget = targetObject.transform.position;
 					transform.position = Vector3.Lerp (transform.position, new Vector3 (objectTarget.x, objectTarget.y, -10), 5f * Time.fixedDeltaTime);
 					Camera.main.orthographicSize = Mathf.Lerp (Camera.main.orthographicSize, targetOrthoSize, 1.5f * Time.deltaTime);
 				}

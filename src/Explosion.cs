@@ -10,9 +10,8 @@ public class Explosion : MonoBehaviour {
 	void Start () {	
 		Destroy (gameObject, time);
 		killDist *= killDist;
-		BodyScript[] typeBs = FindObjectsOfType<BodyScript> ();
 		int countGibs = 0;
-		foreach (BodyScript bs in typeBs) {
+		foreach (BodyScript bs in FindObjectsOfType<BodyScript> ()) {
 			if (Game.options.dism) {
 				if ((bs.transform.position - transform.position).sqrMagnitude < killDist) {
 					bs.Dismember ();
@@ -23,10 +22,8 @@ public class Explosion : MonoBehaviour {
 		if (countGibs >= 4 && !Game.mutex) {
 			StartCoroutine(Slowmotion());
 		}
-		typeBs = null;
-		Rigidbody2D[] forcibles = FindObjectsOfType<Rigidbody2D>();
-		foreach(Rigidbody2D forcible in forcibles) {
-			Vector2 forceVector = (Vector2) (-transform.position + forcible.transform.position);
+		foreach(Rigidbody2D forcible in FindObjectsOfType<Rigidbody2D>()) {
+			Vector2 forceVector = -transform.position + forcible.transform.position;
 			if (forceVector.sqrMagnitude == 0f) {
 				continue;
 			}
@@ -36,7 +33,6 @@ public class Explosion : MonoBehaviour {
 			}
 			forcible.AddForce(forceVector.normalized * force/forceVector.magnitude, ForceMode2D.Impulse);
 		}
-		forcibles = null;
 	}
 	IEnumerator Slowmotion () {
 		Game.mutex = true;
