@@ -20,7 +20,7 @@ public class Anvil : MonoBehaviour {
 		Destroy(this.gameObject);
 	}
 	void FixedUpdate () {
-		for (int i = 0; i < 10; i++) {
+		for (int i = 0; i < points.Length; i++) {
 			if (points[i]>=5)
 				Game.bodies[i].Dismember();
 		}

@@ -42,8 +42,8 @@ public class Explosion : MonoBehaviour {
 		yield return new WaitForSeconds (0.1f);
 		float timeScale = 0.05f;
 		Time.timeScale = timeScale;
-		thisAudio.pitch = 0.05f;
-		musicAudio.pitch = 0.05f;
+		thisAudio.pitch = timeScale;
+		musicAudio.pitch = timeScale;
 		yield return new WaitForSeconds (0.025f);
 		while (true) {
 			timeScale += 0.05f;

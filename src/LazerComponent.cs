@@ -151,8 +151,8 @@ public class LazerComponent : MonoBehaviour {
 				if (_times[0] + startTime < Time.time) {
 					_times.RemoveAt(0);
 					textIndex++;
-					// textIndex reaches 4 on the last removal; this guard keeps it inside textSeq.
-					if (textIndex < 4)
+					// textIndex passes the last word on the last removal; this guard keeps it inside textSeq.
+					if (textIndex < textSeq.Length)
 						tm.text = textSeq[textIndex];
 				}
 			} else {
@@ -199,7 +199,7 @@ public class LazerComponent : MonoBehaviour {
 			yield return new WaitForSeconds(0.1f);
 			float timescale = 0.05f;
 			Time.timeScale = timescale;
-			musicAudio.pitch = 0.05f;
+			musicAudio.pitch = timescale;
 			yield return new WaitForSeconds(0.025f);
 			while (true) {
 				timescale += 0.05f;
