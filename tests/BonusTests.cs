@@ -24,7 +24,7 @@ public class BonusTests : Play {
 	}
 
 	[Fact]
-	public void J12_SpawnersDropEveryBonusAndAnAnvilOnA() {
+	public void SpawnersDropEveryBonusAndAnAnvilOnA() {
 		Do("key A");
 		Assert.Equal(40, Find("Anvil(Clone)").transform.position.y);
 		Do("wait 70");
@@ -42,7 +42,7 @@ public class BonusTests : Play {
 	}
 
 	[Fact]
-	public void J13_FusRoDahPushesTheOtherTeamAway() {
+	public void FusRoDahPushesTheOtherTeamAway() {
 		StartMatch();
 		Take(game.fuzropref);
 		Assert.NotNull(Game.bodies[0].head.GetComponent<FuzComponent>());
@@ -65,7 +65,7 @@ public class BonusTests : Play {
 	}
 
 	[Fact]
-	public void J14_GlovesKnockPlayersAwayUntilTheirLifetimeEnds() {
+	public void GlovesKnockPlayersAwayUntilTheirLifetimeEnds() {
 		StartMatch();
 		Take(game.glovesPref);
 		GameObject[] gloves = Program.Named("Glove(Clone)");
@@ -84,7 +84,7 @@ public class BonusTests : Play {
 	}
 
 	[Fact]
-	public void J15_InvisibilityHidesThePlayerForTenSecondsOrUntilDeath() {
+	public void InvisibilityHidesThePlayerForTenSecondsOrUntilDeath() {
 		StartMatch();
 		Take(game.invisibilityPref);
 		Assert.False(Game.bodies[0].GetComponent<Renderer>().enabled);
@@ -98,7 +98,7 @@ public class BonusTests : Play {
 	}
 
 	[Fact]
-	public void J16_LaserCaptionsThenABeamThatKillsWithCallouts() {
+	public void LaserCaptionsThenABeamThatKillsWithCallouts() {
 		Do("click ButtonPlayerNum");
 		StartMatch();
 		Take(game.lazerPref);
@@ -138,7 +138,7 @@ public class BonusTests : Play {
 	}
 
 	[Fact]
-	public void J17_SuperKickSendsTheBallFlyingThroughPlayers() {
+	public void SuperKickSendsTheBallFlyingThroughPlayers() {
 		StartMatch();
 		Take(game.superkickPref);
 		GameObject leg = Game.bodies[0].legFront;
@@ -169,7 +169,7 @@ public class BonusTests : Play {
 	}
 
 	[Fact]
-	public void J18_WeightMultipliesThePlayerForAWhile() {
+	public void WeightMultipliesThePlayerForAWhile() {
 		StartMatch();
 		Take(game.weighterPref);
 		BodyScript body = Game.bodies[0];
@@ -183,7 +183,7 @@ public class BonusTests : Play {
 	}
 
 	[Fact]
-	public void J19_MineBlinksAndExplodesOnAnyTouch() {
+	public void MineBlinksAndExplodesOnAnyTouch() {
 		StartMatch();
 		GameObject mine = Spawn(game.mine, new Vector3(-4, 1, 0));
 		Do("wait 0.1");
@@ -217,7 +217,7 @@ public class BonusTests : Play {
 	}
 
 	[Fact]
-	public void J20_StasisTrapHoversThenFreezesBodiesNearby() {
+	public void StasisTrapHoversThenFreezesBodiesNearby() {
 		StartMatch();
 		GameObject trap = Spawn(game.stasisPref, new Vector3(0, 1.5f, 0));
 		Do("wait 0.1");
@@ -230,7 +230,7 @@ public class BonusTests : Play {
 	}
 
 	[Fact]
-	public void J21_AnvilDropsKillsAndLeavesOnePuff() {
+	public void AnvilDropsKillsAndLeavesOnePuff() {
 		StartMatch();
 		Do("key A");
 		Assert.True(Find("Anvil(Clone)").GetComponent<Rigidbody2D>().velocity.y < -100);
@@ -244,7 +244,7 @@ public class BonusTests : Play {
 	}
 
 	[Fact]
-	public void J22_BumperLaunchesAndKillZoneKills() {
+	public void BumperLaunchesAndKillZoneKills() {
 		game.bumpersChance = 100;
 		StartMatch();
 		Body(0).velocity = Vector2.zero;

@@ -5,7 +5,7 @@ using Xunit;
 
 public class MenuTests : Play {
 	[Fact]
-	public void J1_IntroShakesThenLoadsTheGame() {
+	public void IntroShakesThenLoadsTheGame() {
 		Player.Load("Intro");
 		Player.Frame();
 		Vector3 start = Find("IntroCamera").transform.position;
@@ -26,7 +26,7 @@ public class MenuTests : Play {
 	}
 
 	[Fact]
-	public void J2_PlayerNumberCyclesByTwoUpToTen() {
+	public void PlayerNumberCyclesByTwoUpToTen() {
 		string seen = "";
 		for (int i = 0; i < 5; i++) {
 			Do("click ButtonPlayerNum");
@@ -36,7 +36,7 @@ public class MenuTests : Play {
 	}
 
 	[Fact]
-	public void J3_OptionsShowTicksToggleSaveApplyAndGoBack() {
+	public void OptionsShowTicksToggleSaveApplyAndGoBack() {
 		Do("click ButtonOptions");
 		Assert.Equal(Game.GameState.options, Game.state);
 		Assert.Equal(10, Object.FindObjectsOfType<GUITexture>().Count(t => t.name.StartsWith("tick") && t.enabled && t.GetComponent<GUIText>().text != ""));
@@ -81,7 +81,7 @@ public class MenuTests : Play {
 	}
 
 	[Fact]
-	public void J4_OptionsAreReadOrGetTheirDefaultsSaved() {
+	public void OptionsAreReadOrGetTheirDefaultsSaved() {
 		Assert.Equal(1, PlayerPrefs.GetInt("Gore"));
 		Assert.Equal(1, PlayerPrefs.GetInt("Music"));
 		Assert.Equal(0, PlayerPrefs.GetInt("Rain"));
@@ -96,7 +96,7 @@ public class MenuTests : Play {
 	}
 
 	[Fact]
-	public void J5_PlayStartsAMatchForTheChosenPlayers() {
+	public void PlayStartsAMatchForTheChosenPlayers() {
 		game.headlessChance = 100;
 		game.bumpersChance = 100;
 		Do("click ButtonPlayerNum", "click ButtonPlay", "wait 1");

@@ -26,7 +26,7 @@ public class PlayTests : Play {
 	}
 
 	[Fact]
-	public void J6_KeySwingsTheLegsJumpsAndTheBodyRightsItself() {
+	public void KeySwingsTheLegsJumpsAndTheBodyRightsItself() {
 		Do("click ButtonPlay");
 		Player.Press(KeyCode.Z);
 		Do("wait 0.5");
@@ -47,7 +47,7 @@ public class PlayTests : Play {
 	}
 
 	[Fact]
-	public void J7_BotFollowsTheBallAndKicksIt() {
+	public void BotFollowsTheBallAndKicksIt() {
 		StartMatch();
 		Do("move Ball(Clone) -8 1", "velocity 5 0 0", "contact 5 Floor 2", "wait 1.5");
 		Assert.True(Body(5).velocity.x < 0);
@@ -69,7 +69,7 @@ public class PlayTests : Play {
 	}
 
 	[Fact]
-	public void J8_GoalScoresShowsFadesAndRestarts() {
+	public void GoalScoresShowsFadesAndRestarts() {
 		StartMatch();
 		Do("move Ball(Clone) 19 3", "contact Ball(Clone) GoalR", "wait 1");
 		Assert.Equal("1-0", Find("Score").GetComponent<TextMesh>().text);
@@ -110,7 +110,7 @@ public class PlayTests : Play {
 	}
 
 	[Fact]
-	public void J9_BallPastTheEndRestartsTheRound() {
+	public void BallPastTheEndRestartsTheRound() {
 		StartMatch();
 		Do("move Ball(Clone) 26 1", "wait 2.7");
 		Assert.Equal(new Vector3(0, 15, 0), Find("Ball(Clone)").transform.position);
@@ -118,7 +118,7 @@ public class PlayTests : Play {
 	}
 
 	[Fact]
-	public void J10_EscapeReturnsToTheMenu() {
+	public void EscapeReturnsToTheMenu() {
 		StartMatch();
 		Do("key Escape", "wait 0.1");
 		Assert.Equal(Game.GameState.menu, Game.state);
@@ -131,7 +131,7 @@ public class PlayTests : Play {
 	}
 
 	[Fact]
-	public void J11_KilledPlayerFallsApartAndComesBack() {
+	public void KilledPlayerFallsApartAndComesBack() {
 		StartMatch();
 		BodyScript body = Game.bodies[0];
 		GameObject leg = body.legFront;

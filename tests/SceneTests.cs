@@ -4,7 +4,7 @@ using Xunit;
 
 public class SceneTests : Play {
 	[Fact]
-	public void J23_CameraFollowsTheBall() {
+	public void CameraFollowsTheBall() {
 		StartMatch();
 		Do("move Ball(Clone) 3 1", "wait 5");
 		Assert.InRange(Find("Camera").transform.position.x, 2.9f, 3.1f);
@@ -13,7 +13,7 @@ public class SceneTests : Play {
 	}
 
 	[Fact]
-	public void J24_MusicNeverPlaysATrackTwiceInARow() {
+	public void MusicNeverPlaysATrackTwiceInARow() {
 		for (int start = 0; start < 8; start++) {
 			Player.Load("Game");
 			Player.Frame();
@@ -38,7 +38,7 @@ public class SceneTests : Play {
 	}
 
 	[Fact]
-	public void J25_BackgroundChangesWhenAMatchEndsAndAfterTenRestarts() {
+	public void BackgroundChangesWhenAMatchEndsAndAfterTenRestarts() {
 		GameObject[] backgrounds = Find("Backgrounds").GetComponent<BackgroundsController>().Backgrounds;
 		Assert.Single(backgrounds, b => b.activeSelf);
 		GameObject first = backgrounds.First(b => b.activeSelf);
@@ -71,7 +71,7 @@ public class SceneTests : Play {
 	}
 
 	[Fact]
-	public void J26_EffectsCycleFollowDimAndRemoveThemselves() {
+	public void EffectsCycleFollowDimAndRemoveThemselves() {
 		Material neon = Find("Neon").GetComponent<Renderer>().material;
 		Color hue = neon.GetColor("_Emission");
 		Do("wait 0.5");
